@@ -1,0 +1,43 @@
+// Stand-in for the Unity engine: the vector and number helpers that src/ uses.
+using System;
+
+namespace UnityEngine
+{
+	public struct Vector3
+	{
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public static Vector3 operator -(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+		}
+
+		public static float Distance(Vector3 a, Vector3 b)
+		{
+			Vector3 difference = a - b;
+			return (float)Math.Sqrt(Dot(difference, difference));
+		}
+
+		internal static float Dot(Vector3 a, Vector3 b)
+		{
+			return a.x * b.x + a.y * b.y + a.z * b.z;
+		}
+	}
+
+	public static class Mathf
+	{
+		public static int CeilToInt(float f)
+		{
+			return (int)Math.Ceiling(f);
+		}
+	}
+}
