@@ -45,16 +45,20 @@ public class CombineMesh : MonoBehaviour
 			}
 
 
-			// MaxVertices is a float, so this division is not truncated: 130000 vertices gives 2
-			// slices, and 65001 gives ceil(1.00002) = 2.
-			int totalNumberOfCombines = Mathf.CeilToInt(aTotalVertCount / MaxVertices);
+			// Objects are taken in order into a slice while its vertex total stays within
+			// MaxVertices; a single mesh larger than that gets a slice of its own.
+			int firstObjectInGroup = 0;
 
-			// Objects are split evenly by count, not by vertices, so a slice's vertex total
-			// depends on how the meshes in the group are distributed.
-			int subGroupObjectCount = numberOfObjectsInGroup / totalNumberOfCombines;
-
-			for (int i = 0; i < totalNumberOfCombines; ++i)
+			for (int i = 0; firstObjectInGroup < numberOfObjectsInGroup; ++i)
 			{
+				int subGroupObjectCount = 0;
+				int subGroupVertCount = 0;
+				while (firstObjectInGroup + subGroupObjectCount < numberOfObjectsInGroup && (subGroupObjectCount == 0 || subGroupVertCount + aObj.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount <= MaxVertices))
+				{
+					subGroupVertCount += aObj.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount;
+					subGroupObjectCount++;
+				}
+
 				GameObject myCombinedObject = null;
 				CombinedObjects.Add(new GameObject());
 				myCombinedObject = CombinedObjects.Last();
@@ -66,16 +70,19 @@ public class CombineMesh : MonoBehaviour
 				for (int x = 0; x < subGroupObjectCount; x++)
 				{
 
-					Transform meshTransform = aObj.Value[i * subGroupObjectCount + x].transform;
+					Transform meshTransform = aObj.Value[firstObjectInGroup + x].transform;
 
 					objectsUsed.Add(meshTransform.gameObject);
 
-					// Every mesh in a group shares this material name, so the last source's
-					// material array is the one the combined renderer keeps.
-					myCombinedObject.GetComponent<MeshRenderer>().sharedMaterials = meshTransform.gameObject.GetComponent<MeshRenderer>().sharedMaterials;
+					// Each source gives the submesh that its renderer draws with this group's
+					// material, and the last source's material is the one the combined renderer keeps.
+					Material[] sourceMaterials = meshTransform.gameObject.GetComponent<MeshRenderer>().sharedMaterials;
+					int subMeshIndex = System.Array.FindIndex(sourceMaterials, mat => mat != null && mat.name == aObj.Key);
+					myCombinedObject.GetComponent<MeshRenderer>().sharedMaterials = new Material[] { sourceMaterials[subMeshIndex] };
 
 					combine[x] = new CombineInstance();
 					combine[x].mesh = meshTransform.GetComponent<MeshFilter>().sharedMesh;
+					combine[x].subMeshIndex = subMeshIndex;
 					// localToWorldMatrix bakes each source's world placement into the vertices, so
 					// the combined mesh sits correctly in world space.
 					combine[x].transform = meshTransform.localToWorldMatrix;
@@ -90,6 +97,7 @@ public class CombineMesh : MonoBehaviour
 				// The combined object is parented without changing its transform, so the
 				// world-space vertices still line up.
 				myCombinedObject.transform.parent = transform;
+				firstObjectInGroup += subGroupObjectCount;
 			}
 		}
 
@@ -132,6 +140,9 @@ public class CombineMesh : MonoBehaviour
 			{
 				foreach (Material mat in curRenderer.sharedMaterials)
 				{
+					// An empty material slot has no name to group by, so its submesh is left out.
+					if (mat == null)
+						continue;
 					string matName = mat.name;
 					if (materialToMesh.ContainsKey(matName))
 					{

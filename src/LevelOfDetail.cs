@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Linq;
 
 [AddComponentMenu("[MOT]/Add Level Of Detail")]
 public class LevelOfDetail : MonoBehaviour
@@ -36,12 +37,12 @@ public class LevelOfDetail : MonoBehaviour
 	Transform[] LODS;
 
 	/// <summary>
-	/// GetComponentsInChildren includes this object and every descendant, so fewer than 3 entries
-	/// means there are fewer than two child models.
+	/// LODS holds this object and its direct children only, as a model's own parts are not LOD
+	/// models, so fewer than 3 entries means there are fewer than two child models.
 	/// </summary>
 	void Start()
 	{
-		LODS = gameObject.GetComponentsInChildren<Transform>();
+		LODS = gameObject.GetComponentsInChildren<Transform>().Where(t => t == transform || t.parent == transform).ToArray();
 
 		if (LODS.Length < 3)
 		{

@@ -82,6 +82,9 @@ public class Occlusion : MonoBehaviour
 
 		for (int i = 0; i < props.Length; i++)
 		{
+			// An object destroyed during play stays in props and is skipped.
+			if (!props[i])
+				continue;
 			distance = Vector3.Distance(cam.transform.position, props[i].transform.position);
 
 			// A threshold of -1 or lower turns that distance option off; any value above -1 is
@@ -105,8 +108,8 @@ public class Occlusion : MonoBehaviour
 				rigidbodyEnabled(props[i], true);
 
 
-			// The occlusion pass runs after the distance checks, so for tagged objects with a
-			// collider its renderer, script and rigidbody results are the ones left in place.
+			// The occlusion pass runs after the distance checks and only turns on what they leave
+			// on, so an object is shown only while it is both near enough and in sight.
 			if (props[i].GetComponent<Collider>() && occlusion)
 			{
 				// The frustum test uses the collider bounds, so an object whose collider lies
@@ -131,13 +134,16 @@ public class Occlusion : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The distance limits are read from distance, which CheckOcclusion sets for go beforehand.
+	/// </summary>
 	public void isVisible(GameObject go, bool visible)
 	{
-		rendererEnabled(go, visible);
+		rendererEnabled(go, visible && !(HideGameobjectDistance > -1 && distance >= HideGameobjectDistance));
 		if (DisableScriptsWhenNotVisible)
-			scriptsEnabled(go, visible);
+			scriptsEnabled(go, visible && !(DisableScriptsDistance > -1 && distance >= DisableScriptsDistance));
 		if (DisableRigidbodyWhenNotVisible)
-			rigidbodyEnabled(go, visible);
+			rigidbodyEnabled(go, visible && !(DisableRigidbodyDistance > -1 && distance >= DisableRigidbodyDistance));
 	}
 
 	/// <summary>
@@ -184,92 +190,68 @@ public class Occlusion : MonoBehaviour
 		{
 			direction = go.transform.position - cam.transform.position;
 			if (Physics.Raycast (cam.transform.position, direction, out hit))
-			{
 				if (hit.transform.gameObject == go)
 					return true;
 
-				direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
-				if (Physics.Raycast (cam.transform.position, direction, out hit))
-				{
-					if (hit.transform.gameObject == go)
-						return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-					direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
-					if (Physics.Raycast (cam.transform.position, direction, out hit))
-					{
-						if (hit.transform.gameObject == go)
-							return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-						direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z) - cam.transform.position;
-						if (Physics.Raycast (cam.transform.position, direction, out hit))
-						{
-							if (hit.transform.gameObject == go)
-								return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-							direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
-							if (Physics.Raycast (cam.transform.position, direction, out hit))
-							{
-								if (hit.transform.gameObject == go)
-									return true;
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-								direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
-								if (Physics.Raycast (cam.transform.position, direction, out hit))
-								{
-									if (hit.transform.gameObject == go)
-										return true;
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-									direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2) - cam.transform.position;
-									if (Physics.Raycast (cam.transform.position, direction, out hit))
-									{
-										if (hit.transform.gameObject == go)
-											return true;
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y - height / 2 + .1f, go.transform.position.z + depth / 2) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-										direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
-										if (Physics.Raycast (cam.transform.position, direction, out hit))
-										{
-											if (hit.transform.gameObject == go)
-												return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-											direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
-											if (Physics.Raycast (cam.transform.position, direction, out hit))
-											{
-												if (hit.transform.gameObject == go)
-													return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-												direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z) - cam.transform.position;
-												if (Physics.Raycast (cam.transform.position, direction, out hit))
-												{
-													if (hit.transform.gameObject == go)
-														return true;
+			direction = new Vector3(go.transform.position.x - width / 2 + .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-													direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
-													if (Physics.Raycast (cam.transform.position, direction, out hit))
-													{
-														if (hit.transform.gameObject == go)
-															return true;
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z - depth / 2 + .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-														direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
-														if (Physics.Raycast (cam.transform.position, direction, out hit))
-														{
-															if (hit.transform.gameObject == go)
-																return true;
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z + depth / 2 - .1f) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
-															direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z) - cam.transform.position;
-															if (Physics.Raycast (cam.transform.position, direction, out hit))
-																if (hit.transform.gameObject == go)
-																	return true;
-														}
-													}
-												}
-											}
-										}
-									}
-								}
-							}
-						}
-					}
-				}
-			}
+			direction = new Vector3(go.transform.position.x + width / 2 - .1f, go.transform.position.y + height / 2 - .1f, go.transform.position.z) - cam.transform.position;
+			if (Physics.Raycast (cam.transform.position, direction, out hit))
+				if (hit.transform.gameObject == go)
+					return true;
 
 		}else{
 			// Later passes move the ray origin i units left or right of the camera and aim at

@@ -54,12 +54,32 @@ public class CombineMeshTests : SceneTest
 	public void Combine_SlicesAMaterialPastMaxVertices()
 	{
 		CombineMesh combineMesh = props.AddComponent<CombineMesh>();
-		Example.AddMesh("Cliff", props, "Stone", 40000, 0);
-		Example.AddMesh("Hill", props, "Stone", 40000, 0);
+		Example.AddMesh("Cliff", props, "Stone", 60000, 0);
+		Example.AddMesh("Hill", props, "Stone", 60000, 0);
+		Example.AddMesh("Rock", props, "Stone", 100, 0);
+		Example.AddMesh("Pebble", props, "Stone", 100, 0);
 
 		combineMesh.Combine();
 
-		Assert.Equal(new[] { "_Combined Mesh [Stone]_0:40000", "_Combined Mesh [Stone]_1:40000" }, Merged(combineMesh));
+		Assert.Equal(new[] { "_Combined Mesh [Stone]_0:60000", "_Combined Mesh [Stone]_1:60200" }, Merged(combineMesh));
+	}
+
+	[Fact]
+	public void Combine_MergesTheSubmeshThatEachMaterialDraws()
+	{
+		CombineMesh combineMesh = props.AddComponent<CombineMesh>();
+		GameObject table = Example.AddMesh("Table", props, "Wood", 6, 0);
+		MeshRenderer renderer = table.GetComponent<MeshRenderer>();
+		renderer.sharedMaterials = new Material[] { renderer.sharedMaterials[0], new Material { name = "Stone" } };
+		table.GetComponent<MeshFilter>().sharedMesh.SetTriangles(new[] { 0, 1, 2 }, 0);
+		table.GetComponent<MeshFilter>().sharedMesh.SetTriangles(new[] { 3, 4, 5 }, 1);
+
+		combineMesh.Combine();
+
+		GameObject stone = combineMesh.CombinedObjects[1];
+		Assert.Equal("_Combined Mesh [Stone]_0", stone.name);
+		Assert.Equal(new[] { "Stone" }, stone.GetComponent<MeshRenderer>().sharedMaterials.Select(m => m.name));
+		Assert.Equal(new[] { 3, 4, 5 }, stone.GetComponent<MeshFilter>().sharedMesh.GetTriangles(0));
 	}
 
 	[Fact]

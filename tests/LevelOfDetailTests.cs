@@ -41,6 +41,7 @@ public class LevelOfDetailTests : SceneTest
 	public void LevelOfDetail_PastDist3HidesEveryModelOnlyWithCullMesh()
 	{
 		LevelOfDetail levelOfDetail = AddLevelOfDetail("Lod0", "Lod1", "Lod2");
+		Example.Add("Bark", models[1], 0, 0, 0);
 
 		Assert.Equal("Lod2", Shown(600));
 		levelOfDetail.cullMesh = true;

@@ -51,16 +51,42 @@ public class OcclusionTests : SceneTest
 		Script script = box.AddComponent<Script>();
 		Rigidbody rigidbody = box.AddComponent<Rigidbody>();
 		Occlusion occlusion = Example.Add("Occlusion", null, 0, 0, 0).AddComponent<Occlusion>();
+		occlusion.HideGameobjectDistance = 50;
 		occlusion.DisableScriptsDistance = 50;
 		occlusion.DisableRigidbodyDistance = 50;
 
 		Scene.PlayFrame(1);
+		Assert.False(Shown(box));
 		Assert.False(script.enabled);
 		Assert.True(rigidbody.isKinematic);
 
 		camera.transform.position = new Vector3(0, 0, 60);
 		Scene.PlayFrame(1);
+		Assert.True(Shown(box));
 		Assert.True(script.enabled);
 		Assert.False(rigidbody.isKinematic);
+
+		occlusion.DisableScriptsWhenNotVisible = true;
+		occlusion.DisableRigidbodyWhenNotVisible = true;
+		camera.transform.position = new Vector3(0, 0, 0);
+		Scene.PlayFrame(1);
+		Assert.False(Shown(box));
+		Assert.False(script.enabled);
+		Assert.True(rigidbody.isKinematic);
+	}
+
+	[Fact]
+	public void Occlusion_GoesOnAfterATaggedObjectIsDestroyed()
+	{
+		GameObject destroyed = Example.AddBox("Destroyed", -4, 20, 2, "MOT");
+		GameObject box = Example.AddBox("Box", 4, 20, 2, "MOT");
+		Example.Add("Occlusion", null, 0, 0, 0).AddComponent<Occlusion>();
+		Scene.PlayFrame(1);
+
+		Object.DestroyImmediate(destroyed);
+		camera.transform.position = new Vector3(0, 0, 30);
+		Scene.PlayFrame(1);
+
+		Assert.False(Shown(box));
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the vector and number helpers that src/ uses.
+// Stand-in for the Unity engine: the vector that src/ uses.
 using System;
 
 namespace UnityEngine
@@ -30,14 +30,6 @@ namespace UnityEngine
 		internal static float Dot(Vector3 a, Vector3 b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z;
-		}
-	}
-
-	public static class Mathf
-	{
-		public static int CeilToInt(float f)
-		{
-			return (int)Math.Ceiling(f);
 		}
 	}
 }

@@ -24,13 +24,13 @@ namespace UnityEngine
 		/// </summary>
 		public static void DestroyImmediate(Object obj)
 		{
-			obj.destroyed = true;
 			GameObject gameObject = obj as GameObject;
 			if (gameObject != null)
 			{
 				gameObject.transform.parent = null;
 				Scene.objects.Remove(gameObject);
 			}
+			obj.destroyed = true;
 		}
 	}
 
@@ -73,14 +73,27 @@ namespace UnityEngine
 	{
 		public string tag = "Untagged";
 		public bool activeSelf { get; private set; } = true;
-		public Transform transform { get; private set; }
+		readonly Transform ownTransform;
 		internal readonly List<Component> components = new List<Component>();
 
 		public GameObject()
 		{
 			name = "New Game Object";
-			transform = AddComponent<Transform>();
+			ownTransform = AddComponent<Transform>();
 			Scene.objects.Add(this);
+		}
+
+		/// <summary>
+		/// Throws once the object is destroyed, as the engine does for a stale reference.
+		/// </summary>
+		public Transform transform
+		{
+			get
+			{
+				if (destroyed)
+					throw new System.InvalidOperationException(name + " is destroyed");
+				return ownTransform;
+			}
 		}
 
 		internal bool activeInHierarchy
