@@ -36,11 +36,8 @@ public class CombineMesh : MonoBehaviour
 
 			int numberOfObjectsInGroup = aObj.Value.Count;
 
-			int aTotalVertCount = 0;
-
 			foreach (MeshFilter meshFilter in aObj.Value)
 			{
-				aTotalVertCount += meshFilter.transform.GetComponent<MeshFilter>().sharedMesh.vertexCount;
 				VertexTotal += meshFilter.transform.GetComponent<MeshFilter>().sharedMesh.vertexCount;
 			}
 
