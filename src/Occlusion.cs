@@ -54,8 +54,6 @@ public class Occlusion : MonoBehaviour
 	bool isHit;
 	float distance;
 
-	GameObject target;
-
 	/// <summary>
 	/// The tagged set is found once at start; objects tagged 'MOT' later are never processed.
 	/// </summary>
