@@ -29,18 +29,10 @@ public class CombineMesh : MonoBehaviour
 		objectsUsed = new List<GameObject>();
 		Dictionary<string, List<MeshFilter>> materialToMeshFilters = FindEnabledMeshes();
 
-		int VertexTotal = 0;
-
 		foreach (KeyValuePair<string, List<MeshFilter>> aObj in materialToMeshFilters)
 		{
 
 			int numberOfObjectsInGroup = aObj.Value.Count;
-
-			foreach (MeshFilter meshFilter in aObj.Value)
-			{
-				VertexTotal += meshFilter.transform.GetComponent<MeshFilter>().sharedMesh.vertexCount;
-			}
-
 
 			// Objects are taken in order into a slice while its vertex total stays within
 			// MaxVertices; a single mesh larger than that gets a slice of its own.
