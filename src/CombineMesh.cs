@@ -11,7 +11,7 @@ public class CombineMesh : MonoBehaviour
 
 	public List<GameObject> CombinedObjects;
 	List<GameObject> objectsUsed;
-	const float MaxVertices = 65000;
+	const int MaxVertices = 65000;
 
 	/// <summary>
 	/// Builds one combined child per vertex-limited slice of each material group, then turns off
