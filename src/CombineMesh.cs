@@ -29,10 +29,10 @@ public class CombineMesh : MonoBehaviour
 		objectsUsed = new List<GameObject>();
 		Dictionary<string, List<MeshFilter>> materialToMeshFilters = FindEnabledMeshes();
 
-		foreach (KeyValuePair<string, List<MeshFilter>> aObj in materialToMeshFilters)
+		foreach (KeyValuePair<string, List<MeshFilter>> materialGroup in materialToMeshFilters)
 		{
 
-			int numberOfObjectsInGroup = aObj.Value.Count;
+			int numberOfObjectsInGroup = materialGroup.Value.Count;
 
 			// Objects are taken in order into a slice while its vertex total stays within
 			// MaxVertices; a single mesh larger than that gets a slice of its own.
@@ -42,9 +42,9 @@ public class CombineMesh : MonoBehaviour
 			{
 				int subGroupObjectCount = 0;
 				int subGroupVertCount = 0;
-				while (firstObjectInGroup + subGroupObjectCount < numberOfObjectsInGroup && (subGroupObjectCount == 0 || subGroupVertCount + aObj.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount <= MaxVertices))
+				while (firstObjectInGroup + subGroupObjectCount < numberOfObjectsInGroup && (subGroupObjectCount == 0 || subGroupVertCount + materialGroup.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount <= MaxVertices))
 				{
-					subGroupVertCount += aObj.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount;
+					subGroupVertCount += materialGroup.Value[firstObjectInGroup + subGroupObjectCount].sharedMesh.vertexCount;
 					subGroupObjectCount++;
 				}
 
@@ -59,14 +59,14 @@ public class CombineMesh : MonoBehaviour
 				for (int x = 0; x < subGroupObjectCount; x++)
 				{
 
-					Transform meshTransform = aObj.Value[firstObjectInGroup + x].transform;
+					Transform meshTransform = materialGroup.Value[firstObjectInGroup + x].transform;
 
 					objectsUsed.Add(meshTransform.gameObject);
 
 					// Each source gives the submesh that its renderer draws with this group's
 					// material, and the last source's material is the one the combined renderer keeps.
 					Material[] sourceMaterials = meshTransform.gameObject.GetComponent<MeshRenderer>().sharedMaterials;
-					int subMeshIndex = System.Array.FindIndex(sourceMaterials, mat => mat != null && mat.name == aObj.Key);
+					int subMeshIndex = System.Array.FindIndex(sourceMaterials, mat => mat != null && mat.name == materialGroup.Key);
 					myCombinedObject.GetComponent<MeshRenderer>().sharedMaterials = new Material[] { sourceMaterials[subMeshIndex] };
 
 					combine[x] = new CombineInstance();
@@ -82,7 +82,7 @@ public class CombineMesh : MonoBehaviour
 				myCombinedObject.GetComponent<MeshFilter>().mesh = new Mesh();
 				myCombinedObject.GetComponent<MeshFilter>().sharedMesh.CombineMeshes(combine);
 
-				myCombinedObject.name = "_Combined Mesh [" + aObj.Key + "]_" + i;
+				myCombinedObject.name = "_Combined Mesh [" + materialGroup.Key + "]_" + i;
 				// The combined object is parented without changing its transform, so the
 				// world-space vertices still line up.
 				myCombinedObject.transform.parent = transform;
