@@ -48,7 +48,7 @@ public class LevelOfDetail : MonoBehaviour
 		{
 			Debug.LogWarning("[MOT] There is no LOD models. Attach this script to an empty game object and drag your LOD models inside");
 		}else{
-			GameObject temp;
+			Transform temp;
 
 			int lod0index = 0;
 			// This object's own transform is swapped to slot 0, so the name sort over slots 1 and
@@ -58,9 +58,9 @@ public class LevelOfDetail : MonoBehaviour
 				lod0index++;
 			}
 
-			temp = LODS[0].gameObject;
+			temp = LODS[0];
 			LODS[0] = LODS[lod0index];
-			LODS[lod0index] = temp.transform;
+			LODS[lod0index] = temp;
 
 			for (int i = 1; i < LODS.Length; i++)
 			{
@@ -73,9 +73,9 @@ public class LevelOfDetail : MonoBehaviour
 					// coarser models.
 					if (string.Compare(LODS[j].gameObject.name, LODS[i].gameObject.name) == 1)
 					{
-						temp = LODS[i].gameObject;
+						temp = LODS[i];
 						LODS[i] = LODS[j];
-						LODS[j] = temp.transform;
+						LODS[j] = temp;
 					}
 				}
 			}
